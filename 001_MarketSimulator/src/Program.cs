@@ -283,7 +283,7 @@ namespace MarketSimulator
                     
                     Position p1 = new Position()
                     {
-                        PositionType = PositionType.Buy,
+                        PositionType = PositionType.Core,
                         Ticker = buySecurity.Ticker,
                         TargetAllocationPercent = percentPerPosition,
                         Price = buySecurity.Price,
@@ -297,7 +297,7 @@ namespace MarketSimulator
 
                     Position p2 = new Position()
                     {
-                        PositionType = PositionType.Sell,
+                        PositionType = PositionType.Hedge,
                         Ticker = sellSecurity.Ticker,
                         TargetAllocationPercent = percentPerPosition,
                         Price = sellSecurity.Price,

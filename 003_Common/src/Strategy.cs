@@ -128,9 +128,7 @@ namespace Common
             alertSummaryColl.PositionsEvaluated = strategy.Positions.Count;
             if (alert) alertSummaryColl.Add(strategy.ID);
 
-            // The object is reported unchanged even though prices and alert flags were modified
-            // locally.
-            evalArgs.ObjectDisposition = Soss.Client.EvalObjectDisposition.Unchanged;
+            evalArgs.ObjectDisposition = Soss.Client.EvalObjectDisposition.Changed;
             return alertSummaryColl;
         }
 
