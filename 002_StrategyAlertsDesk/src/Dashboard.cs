@@ -320,6 +320,14 @@ namespace StrategyAlertsDesk
 
                IList<Position> _positions = _orderedPositions.ToList();
                this.StrategyDetails.DataSource = _positions;
+               // Mono names the generated columns by their display names; FormatDataGrid finds
+               // them by property name, so that is their name, and the headers stay.
+               foreach (DataGridViewColumn column in this.StrategyDetails.Columns)
+               {
+                  string header = column.HeaderText;
+                  column.Name = column.DataPropertyName;
+                  column.HeaderText = header;
+               }
                this.FormatDataGrid();
             }
             else
