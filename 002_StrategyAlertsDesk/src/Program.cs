@@ -8,8 +8,6 @@ namespace StrategyAlertsDesk
       [STAThread]
       static void Main()
       {
-         Application.EnableVisualStyles();
-         Application.SetCompatibleTextRenderingDefault(false);
          Application.Run(new Dashboard());
       }
    }
