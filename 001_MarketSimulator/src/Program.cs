@@ -287,7 +287,7 @@ namespace MarketSimulator
                         Ticker = buySecurity.Ticker,
                         TargetAllocationPercent = percentPerPosition,
                         Price = buySecurity.Price,
-                        Shares = Math.Round(longSideDollars / percentPerPosition / buySecurity.Price, 0)
+                        Shares = Math.Round(longSideDollars * percentPerPosition / 100 / buySecurity.Price, 0)
                     };
 
                     s.Positions.Add(p1);
@@ -301,7 +301,7 @@ namespace MarketSimulator
                         Ticker = sellSecurity.Ticker,
                         TargetAllocationPercent = percentPerPosition,
                         Price = sellSecurity.Price,
-                        Shares = Math.Round(shortSideDollars / percentPerPosition / sellSecurity.Price, 0)
+                        Shares = Math.Round(shortSideDollars * percentPerPosition / 100 / sellSecurity.Price, 0)
                     };
 
                     s.Positions.Add(p2);

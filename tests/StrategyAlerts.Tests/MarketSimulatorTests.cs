@@ -56,6 +56,10 @@ namespace StrategyAlerts.Tests
             Strategy stored = strategies.Get("Strategy 007") as Strategy;
             Assert.Equal(100M, Math.Round(stored.Positions.Where(p => p.PositionType == PositionType.Core).Sum(p => p.ActualAllocationPercent), 6));
             Assert.Equal(100M, Math.Round(stored.Positions.Where(p => p.PositionType == PositionType.Hedge).Sum(p => p.ActualAllocationPercent), 6));
+            // Each side holds about its dollars, drawn from the strategy's seed, split over its positions.
+            Random seeded = new Random(7);
+            Assert.InRange(stored.GetTotalStrategyValue(PositionType.Core) / seeded.Next(10000, 1000000), 0.95M, 1.05M);
+            Assert.InRange(stored.GetTotalStrategyValue(PositionType.Hedge) / seeded.Next(10000, 1000000), 0.95M, 1.05M);
         }
     }
 }
