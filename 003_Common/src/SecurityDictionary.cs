@@ -27,9 +27,9 @@ namespace Common
         {
             get 
             {
-                // Dictionary is null until the first item is added, so reading Keys on an empty
-                // collection would dereference null.
-                return this.Dictionary.Keys;
+                // Dictionary is null until the first item is added, so an empty collection has no
+                // keys.
+                return this.Dictionary == null ? new string[0] : this.Dictionary.Keys;
             }
         }
 

@@ -62,6 +62,7 @@ namespace StrategyAlerts.Tests
 
             Assert.Equal(10M, prices["ABC"].Price);
             Assert.Equal(3, copy.AlertThresholdPercent);
+            Assert.Empty(new SecurityDictionary().Keys);
         }
     }
 }
