@@ -610,9 +610,9 @@ namespace StrategyAlertsDesk
             //the text is expected to represent an integer from 0 to 100
             if (!string.IsNullOrEmpty(txtBoxDevThreshold.Text))
             {
-               // Non-numeric text throws FormatException, which is caught below. An out-of-range
-               // integer throws OverflowException, which is not caught here. Values outside 0 to
-               // 100 are accepted and stored unchanged.
+               // Non-numeric text throws FormatException and an out-of-range integer throws
+               // OverflowException, which are both caught below. Values outside 0 to 100 are
+               // accepted and stored unchanged.
                nDeviationThreshold = Convert.ToInt32(txtBoxDevThreshold.Text);
                //get the Settings cache
                Settings _settings = settingsCache.Retrieve("Settings", false) as Settings;
@@ -627,7 +627,7 @@ namespace StrategyAlertsDesk
                settingsCache.Insert("Settings", _settings, settingsCache.DefaultCreatePolicy, true, false);
             }
          }
-         catch (FormatException formatEx)
+         catch (Exception formatEx) when (formatEx is FormatException || formatEx is OverflowException)
          {
             MessageBox.Show(string.Format("The deviation threshold must be a percent value from 0 to 100. {0}", formatEx.Message));
          }

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -80,6 +81,20 @@ namespace StrategyAlerts.Tests
             return false;
         }
 
+        /// <summary>
+        /// Closes the message box that the desk shows, and tells whether one came up.
+        /// </summary>
+        public bool CloseMessageBox()
+        {
+            return Until(() =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Desk);
+                if (box != null)
+                    box.Close();
+                return box != null;
+            });
+        }
+
         public void Dispose()
         {
             Desk.BeginInvoke((Action)Desk.Close);
@@ -139,6 +154,12 @@ namespace StrategyAlerts.Tests
             _desk.OnDesk(() => threshold.Text = "5");
             _desk.OnDesk(() => threshold.Text = "");
 
+            Assert.Equal(5, ((Settings)_desk.SettingsCache.Get(Settings.SETTINGS_OBJ_NAME)).MaxAllowedDeviationPercent);
+
+            // A number past the int range is refused with a message, as any other that is no percent.
+            _desk.Desk.BeginInvoke((Action)(() => threshold.Text = "99999999999"));
+
+            Assert.True(_desk.CloseMessageBox());
             Assert.Equal(5, ((Settings)_desk.SettingsCache.Get(Settings.SETTINGS_OBJ_NAME)).MaxAllowedDeviationPercent);
         }
 
