@@ -377,10 +377,9 @@ namespace StrategyAlertsDesk
          BackgroundWorkerParameters parameters = new BackgroundWorkerParameters();
          parameters.statusMonitorWaitHandle = statusMonitorWaitHandle;
 
-         // RunWorkerAsync throws if the worker is still busy. bMonitoring guards against a second
-         // start, but pressing Stop then Start before the worker has left its wait can still reach
-         // a busy worker.
-         if (!bMonitoring)
+         // RunWorkerAsync throws if the worker is still busy. After Stop then Start before the
+         // worker has left its wait, it is still busy, and bwAS_RunWorkerCompleted starts it again.
+         if (!bwAlertedStrategy.IsBusy)
          {
             //start monitoring alerted positions
             bwAlertedStrategy.RunWorkerAsync(parameters);
@@ -512,6 +511,11 @@ namespace StrategyAlertsDesk
 
          if (e.Error != null)
          {
+            // Monitoring has stopped, and no run is left to take a later Stop's signal.
+            statusMonitorWaitHandle.Reset();
+            bMonitoring = false;
+            btnStartMon.Enabled = true;
+            btnStopMon.Enabled = false;
             strErrorMessage = string.Format("{0}. {1}", e.Error.Message, e.Error.InnerException != null ? e.Error.InnerException.Message : string.Empty);
             MessageBox.Show(strErrorMessage);
          }
@@ -528,6 +532,12 @@ namespace StrategyAlertsDesk
                strErrorMessage = string.Format("Error occurred while updating the strategy list: {0} {1}", ex.Message, ex.InnerException != null ? ex.InnerException.Message : string.Empty);
                MessageBox.Show(strErrorMessage);
             }
+         }
+
+         // Start was pressed while this run was ending on Stop's signal, so monitoring goes on.
+         if (bMonitoring)
+         {
+            btnStartMon_Click(null, null);
          }
       }
 

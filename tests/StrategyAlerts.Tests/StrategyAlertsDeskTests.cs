@@ -179,6 +179,30 @@ namespace StrategyAlerts.Tests
             _desk.OnDesk(() => { _desk.Get<Button>("btnStartMon").PerformClick(); return 0; });
 
             Assert.True(_desk.Until(() => Item("Strategy 000").BackColor == Color.LemonChiffon));
+
+            // Stop and Start at once, before the worker has left its wait: monitoring goes on.
+            _desk.OnDesk(() => { _desk.Get<Button>("btnStopMon").PerformClick(); _desk.Get<Button>("btnStartMon").PerformClick(); return 0; });
+            summary.Remove("Strategy 000");
+            _desk.SummaryCache[Strategy.SUMMARY_OBJ_NAME] = summary;
+
+            Assert.True(_desk.Until(() => Item("Strategy 000").BackColor == Color.White));
+
+            // A cache error ends monitoring: the desk says so and shows it stopped, and Start takes
+            // it up again.
+            _desk.OnDesk(() => Item("Strategy 001").Selected = true);
+            NamedCache strategies = CacheFactory.GetCache(Strategy.STRATEGY_CACHE_NAME);
+            object chosen = strategies.Get("Strategy 001");
+            File.WriteAllText(Path.Combine(Environment.GetEnvironmentVariable("GRID_STORE"), Strategy.STRATEGY_CACHE_NAME, "Strategy 001"), "no strategy");
+
+            Assert.True(_desk.CloseMessageBox());
+            Assert.True(_desk.OnDesk(() => _desk.Get<Button>("btnStartMon").Enabled && !_desk.Get<Button>("btnStopMon").Enabled));
+
+            strategies.Insert("Strategy 001", chosen, strategies.DefaultCreatePolicy, true, false);
+            _desk.OnDesk(() => { _desk.Get<Button>("btnStartMon").PerformClick(); return 0; });
+            summary.Add("Strategy 000");
+            _desk.SummaryCache[Strategy.SUMMARY_OBJ_NAME] = summary;
+
+            Assert.True(_desk.Until(() => Item("Strategy 000").BackColor == Color.LemonChiffon));
         }
     }
 }
