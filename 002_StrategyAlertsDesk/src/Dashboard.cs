@@ -138,10 +138,10 @@ namespace StrategyAlertsDesk
                                                 orderby s
                                                 select s;
                   
-                  // This replaces the object that the outer lock is held on. A reader that is
-                  // waiting on the old list wakes up holding a lock that no longer guards
-                  // _strategyFullList.
-                  _strategyFullList = orderedStrategyFullList.ToList();               
+                  // The sorted names go back into the same list object, so the outer lock keeps
+                  // guarding _strategyFullList.
+                  _strategyFullList.Clear();
+                  _strategyFullList.AddRange(orderedStrategyFullList);
                }
                // The flag is cleared and the event is set only after the sorted list is published,
                // so a monitor waiting in DoMonitoring does not start with a half-filled list.
