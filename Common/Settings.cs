@@ -13,7 +13,7 @@ namespace Common
         /// position.
         /// </summary>
         public const int DEFAULT_MAX_DEVIATION_PCT = 1;
-        public const int NUMBER_OF_DYSPLAYED_STRATEGIES = 100;
+        public const int NUMBER_OF_DISPLAYED_STRATEGIES = 100;
         public const string STRATEGY_ALERTS_DESK_PROCESS = "StrategyAlertsDesk";
 
         public int MaxAllowedDeviationPercent { get; set; }

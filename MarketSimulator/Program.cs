@@ -197,9 +197,9 @@ namespace MarketSimulator
             {
                 // Asks any running desk to close before starting a new one, so only one desk shows
                 // this run.
-                Process[] localByName = Process.GetProcesses();
+                Process[] processes = Process.GetProcesses();
 
-                foreach (Process p in localByName)
+                foreach (Process p in processes)
                 {
                     if (string.Compare(p.ProcessName, "StrategyAlertsDesk", true) == 0)
                         p.CloseMainWindow();

@@ -17,7 +17,7 @@ namespace StrategyAlertsDesk
       private static decimal nRefreshRate = 2;
       private static string strSelectedStrategyName = string.Empty;
       private static int nDeviationThreshold = 10;
-      private static int nNumAlertedPositions = 0;
+      private static int nNumAlertedStrategies = 0;
       //the flag is used to detect if the strategies are being read from the cache
       private static bool bRetrievingFullListOfStrategies = false;
       private static bool bMonitoring = false;
@@ -168,7 +168,7 @@ namespace StrategyAlertsDesk
          {
             // The count is kept from the last summary that was not null; a missing summary leaves
             // it unchanged.
-            nNumAlertedPositions = strategyAlertedCollection.Count;
+            nNumAlertedStrategies = strategyAlertedCollection.Count;
          }
          return strategyAlertedCollection;
       }
@@ -188,12 +188,12 @@ namespace StrategyAlertsDesk
          return strategy;
       }
 
-      private void UpdateUIState(StrategyState objStarategyState)
+      private void UpdateUIState(StrategyState objStrategyState)
       {
-         if (objStarategyState != null)
+         if (objStrategyState != null)
          {
-            UpdateStrategyList(objStarategyState.strategyList);
-            UpdateStrategyDetailsGrid(objStarategyState.SelectedStrategy);
+            UpdateStrategyList(objStrategyState.strategyList);
+            UpdateStrategyDetailsGrid(objStrategyState.SelectedStrategy);
             UpdateAggregateParameters();
          }
       }
@@ -363,9 +363,9 @@ namespace StrategyAlertsDesk
                lblThroughput.Text = "-";
             }
             
-            // nNumAlertedPositions is updated only by GetAlertedStrategies. If the summary is
+            // nNumAlertedStrategies is updated only by GetAlertedStrategies. If the summary is
             // missing, the previous count stays on screen.
-            lblNumAlertedStrategies.Text = (nNumAlertedPositions > 0)?(String.Format("{0:N0}", nNumAlertedPositions)):"0";
+            lblNumAlertedStrategies.Text = (nNumAlertedStrategies > 0)?(String.Format("{0:N0}", nNumAlertedStrategies)):"0";
          }
       }
    
