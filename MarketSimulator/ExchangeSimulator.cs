@@ -35,8 +35,8 @@ namespace MarketSimulator
             // null and every increment is skipped.
             try
             {
-                _updatesPerSecCounter = new PerformanceCounter("Strategy Alerts", "Price Updates/sec", false);
-                _totalUpdatesCounter = new PerformanceCounter("Strategy Alerts", "Total Price Updates", false);
+                _updatesPerSecCounter = new PerformanceCounter(PerfCounters.CounterCategoryName, PerfCounters.PriceUpdatesPerSec, false);
+                _totalUpdatesCounter = new PerformanceCounter(PerfCounters.CounterCategoryName, PerfCounters.PriceUpdatesTotal, false);
             }
             catch { }
         }

@@ -104,9 +104,9 @@ namespace MarketSimulator
             es.StartSimulatedFeed();
 
             Stopwatch sw = new Stopwatch();
-            NamedCache strategyCache = CacheFactory.GetCache("Strategies Cache");
-            NamedCache strategyResultsCache = CacheFactory.GetCache("Strategy Summary Cache");
-            NamedCache settingsCache = CacheFactory.GetCache("Settings Cache");
+            NamedCache strategyCache = CacheFactory.GetCache(Strategy.STRATEGY_CACHE_NAME);
+            NamedCache strategyResultsCache = CacheFactory.GetCache(Strategy.SUMMARY_CACHE_NAME);
+            NamedCache settingsCache = CacheFactory.GetCache(Settings.SETTINGS_CACHE_NAME);
 
             strategyCache.InvocationGrid = ig;
 
@@ -123,14 +123,14 @@ namespace MarketSimulator
                 try
                 {
                     // Get settings
-                    Settings settings = settingsCache.Retrieve("Settings", false) as Settings;
+                    Settings settings = settingsCache.Retrieve(Settings.SETTINGS_OBJ_NAME, false) as Settings;
                     // Creates default settings on first run. After that, changes made in the
                     // cache, for example from the desk, are read again on every pass.
                     if (settings == null)
                     {
                         settings = new Settings();
-                        settings.MaxAllowedDeviationPercent = 1;
-                        settingsCache.Insert("Settings", settings, settingsCache.DefaultCreatePolicy, true, false);
+                        settings.MaxAllowedDeviationPercent = Settings.DEFAULT_MAX_DEVIATION_PCT;
+                        settingsCache.Insert(Settings.SETTINGS_OBJ_NAME, settings, settingsCache.DefaultCreatePolicy, true, false);
                     }
 
                     // Update strategies with latest prices
@@ -163,7 +163,7 @@ namespace MarketSimulator
                     Console.WriteLine("{0}: Strategy updates took {1} ms", DateTime.Now, sw.ElapsedMilliseconds);
                     // Overwritten on every pass, so the desk always reads the latest summary.
                     // After a timeout or other error nothing is stored.
-                    strategyResultsCache["Alert Summary"] = asc;
+                    strategyResultsCache[Strategy.SUMMARY_OBJ_NAME] = asc;
                 }
                 catch (MethodInvocationException methodEx)
                 {
@@ -201,11 +201,11 @@ namespace MarketSimulator
 
                 foreach (Process p in processes)
                 {
-                    if (string.Compare(p.ProcessName, "StrategyAlertsDesk", true) == 0)
+                    if (string.Compare(p.ProcessName, Settings.STRATEGY_ALERTS_DESK_PROCESS, true) == 0)
                         p.CloseMainWindow();
                 }
 
-                Process.Start(new ProcessStartInfo(System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), "StrategyAlertsDesk.exe"))
+                Process.Start(new ProcessStartInfo(System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), Settings.STRATEGY_ALERTS_DESK_PROCESS + ".exe"))
                 {
                     WindowStyle = ProcessWindowStyle.Normal
                 });
@@ -216,11 +216,11 @@ namespace MarketSimulator
                 // message is in that exact wording.
                 if (string.Compare(ex.Message, "The system cannot find the file specified", true) == 0)
                 {
-                    Console.WriteLine(string.Format("The {0}.exe program was not found in the current directory, please start it manually", "StrategyAlertsDesk"));
+                    Console.WriteLine(string.Format("The {0}.exe program was not found in the current directory, please start it manually", Settings.STRATEGY_ALERTS_DESK_PROCESS));
                 }
                 else
                 {
-                    Console.WriteLine(string.Format("Unexpected exception occurred while launching the {0}.exe program: {1}", "StrategyAlertsDesk", ex.ToString()));
+                    Console.WriteLine(string.Format("Unexpected exception occurred while launching the {0}.exe program: {1}", Settings.STRATEGY_ALERTS_DESK_PROCESS, ex.ToString()));
                 }
             }
         }
@@ -263,7 +263,7 @@ namespace MarketSimulator
             // differ slightly from 100.
             decimal percentPerPosition = Math.Round(100.0M / (decimal)positionsPerStrategy, 1);
 
-            NamedCache strategyCache = CacheFactory.GetCache("Strategies Cache");
+            NamedCache strategyCache = CacheFactory.GetCache(Strategy.STRATEGY_CACHE_NAME);
             strategyCache.LockRetryInterval = 5;
             CreatePolicy stratPolicy = new CreatePolicy(0);
                         

@@ -53,20 +53,20 @@ namespace StrategyAlertsDesk
             btnStartMon.Enabled = true;
             btnStopMon.Enabled = false;
             //get the _settings cache
-            this.settingsCache = Soss.Client.CacheFactory.GetCache("Settings Cache");
+            this.settingsCache = Soss.Client.CacheFactory.GetCache(Settings.SETTINGS_CACHE_NAME);
             //strategy cache is used for retreiving individual strategy items from The Grid
-            this.strategyCache = Soss.Client.CacheFactory.GetCache("Strategies Cache");
-            this.strategyAlertSummaryCache = Soss.Client.CacheFactory.GetCache("Strategy Summary Cache");
-            Settings _settings = settingsCache.Retrieve("Settings", false) as Settings;
+            this.strategyCache = Soss.Client.CacheFactory.GetCache(Strategy.STRATEGY_CACHE_NAME);
+            this.strategyAlertSummaryCache = Soss.Client.CacheFactory.GetCache(Strategy.SUMMARY_CACHE_NAME);
+            Settings _settings = settingsCache.Retrieve(Settings.SETTINGS_OBJ_NAME, false) as Settings;
             if (_settings == null)
             {
                _settings = new Settings();
                // With no stored settings, both the cache entry and the local threshold are set to
                // 1, not to the field's initial 10 and not to the designer text "10".
-               _settings.MaxAllowedDeviationPercent = nDeviationThreshold = 1; 
+               _settings.MaxAllowedDeviationPercent = nDeviationThreshold = Settings.DEFAULT_MAX_DEVIATION_PCT; 
                // The settings object is written back so that other readers of "Settings Cache" see
                // the same threshold.
-               settingsCache.Insert("Settings", _settings, settingsCache.DefaultCreatePolicy, true, false);
+               settingsCache.Insert(Settings.SETTINGS_OBJ_NAME, _settings, settingsCache.DefaultCreatePolicy, true, false);
             }
             else
             {
@@ -85,7 +85,7 @@ namespace StrategyAlertsDesk
 
       private void GetListOfStrategies()
       {
-         Soss.Client.NamedCache strategyNC = CacheFactory.GetCache("Strategies Cache");
+         Soss.Client.NamedCache strategyNC = CacheFactory.GetCache(Strategy.STRATEGY_CACHE_NAME);
          // nCount is read once and passed to the loading thread. The progress step is sized from
          // this count even if the cache changes during the load.
          int nCount = strategyNC.Count;
@@ -163,7 +163,7 @@ namespace StrategyAlertsDesk
       private Common.AlertSummaryCollection GetAlertedStrategies()
       {
          //get the number of alerted strategies         
-         Common.AlertSummaryCollection strategyAlertedCollection = strategyAlertSummaryCache.Get("Alert Summary") as Common.AlertSummaryCollection;
+         Common.AlertSummaryCollection strategyAlertedCollection = strategyAlertSummaryCache.Get(Strategy.SUMMARY_OBJ_NAME) as Common.AlertSummaryCollection;
          if (strategyAlertedCollection != null)
          {
             // The count is kept from the last summary that was not null; a missing summary leaves
@@ -216,9 +216,9 @@ namespace StrategyAlertsDesk
             //we display the first 100 strategies
             nItemsToDisplay = nTotalItemsCount = _strategyFullList.Count;
             // Caps the list at 100 rows; UpdateLineItem enforces the same cap when it adds items.
-            if (nItemsToDisplay > 100)
+            if (nItemsToDisplay > Settings.NUMBER_OF_DISPLAYED_STRATEGIES)
             {
-               nItemsToDisplay = 100;
+               nItemsToDisplay = Settings.NUMBER_OF_DISPLAYED_STRATEGIES;
                bListTruncated = true;
             }
             
@@ -283,7 +283,7 @@ namespace StrategyAlertsDesk
             {
                // Existing rows are only recoloured. New rows are added only while the control has
                // fewer than 100 items, so rows are never removed.
-               if (strategyListCtl.Items.Count < 100)
+               if (strategyListCtl.Items.Count < Settings.NUMBER_OF_DISPLAYED_STRATEGIES)
                {
                   ListViewItem lvi = new ListViewItem(strStrategyName);
                   lvi.Name = strStrategyName;
@@ -344,7 +344,7 @@ namespace StrategyAlertsDesk
 
       private void UpdateAggregateParameters()
       {
-         AlertSummaryCollection collection = strategyAlertSummaryCache.Get("Alert Summary") as AlertSummaryCollection;
+         AlertSummaryCollection collection = strategyAlertSummaryCache.Get(Strategy.SUMMARY_OBJ_NAME) as AlertSummaryCollection;
          
          if (collection != null)
          {
@@ -625,7 +625,7 @@ namespace StrategyAlertsDesk
                // accepted and stored unchanged.
                nDeviationThreshold = Convert.ToInt32(txtBoxDevThreshold.Text);
                //get the Settings cache
-               Settings _settings = settingsCache.Retrieve("Settings", false) as Settings;
+               Settings _settings = settingsCache.Retrieve(Settings.SETTINGS_OBJ_NAME, false) as Settings;
                if (_settings == null)
                {
                   _settings = new Settings();
@@ -634,7 +634,7 @@ namespace StrategyAlertsDesk
                _settings.MaxAllowedDeviationPercent = nDeviationThreshold;
                // Each keystroke is written straight to the shared settings, so partial input such
                // as "1" on the way to "15" is stored briefly.
-               settingsCache.Insert("Settings", _settings, settingsCache.DefaultCreatePolicy, true, false);
+               settingsCache.Insert(Settings.SETTINGS_OBJ_NAME, _settings, settingsCache.DefaultCreatePolicy, true, false);
             }
          }
          catch (Exception formatEx) when (formatEx is FormatException || formatEx is OverflowException)
