@@ -43,7 +43,7 @@ namespace MarketSimulator
 
         public void StartSimulatedFeed()
         {
-            Task priceFeedTask = Task.Factory.StartNew(PriceFeedWorker);
+            Task.Factory.StartNew(PriceFeedWorker);
         }
 
         void PriceFeedWorker()
@@ -69,7 +69,7 @@ namespace MarketSimulator
 
                     // Gives a move of 0.00 to 1.49 percent, always below MAX_PRICE_CHANGE_PERCENT.
                     // For example, 120 becomes 1.20 percent, so 50.00 moves to 50.60 or 49.40.
-                    decimal priceDelta = (decimal)rand.Next(0, 150) / 100.0M;
+                    decimal priceDelta = rand.Next(0, 150) / 100.0M;
 
                     decimal changePercentage = priceDelta / 100;
                     changePercentage =

@@ -90,7 +90,7 @@ namespace MarketSimulator
                 return;
             }
 
-            List<string> keys = CreateStrategies(strategyCount, positionsPerStrategy, stockSymbols);
+            CreateStrategies(strategyCount, positionsPerStrategy, stockSymbols);
 
             // A fresh GUID in the name gives every run its own grid, so the assembly loaded here
             // does not clash with one left over from an earlier run.
@@ -261,7 +261,7 @@ namespace MarketSimulator
             List<string> strategyKeys = new List<string>(count * positionsPerStrategy);
             // Rounded to one decimal, so for 3 positions each gets 33.3 percent and the total can
             // differ slightly from 100.
-            decimal percentPerPosition = Math.Round(100.0M / (decimal)positionsPerStrategy, 1);
+            decimal percentPerPosition = Math.Round(100.0M / positionsPerStrategy, 1);
 
             NamedCache strategyCache = CacheFactory.GetCache(Strategy.STRATEGY_CACHE_NAME);
             strategyCache.LockRetryInterval = 5;

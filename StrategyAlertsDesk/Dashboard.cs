@@ -310,16 +310,14 @@ namespace StrategyAlertsDesk
          {
             if (objStrategy != null)
             {
-               // sort the _positions
-               IList<Common.Position> _list = new List<Common.Position>(objStrategy.Positions);
+               // sort the positions
                // Positions are ordered by PositionType before binding, so the grid groups
                // positions of the same type together.
-               var _orderedPositions = from pos in _list 
+               var orderedPositions = from pos in objStrategy.Positions
                                      orderby pos.PositionType
                                      select pos;
 
-               IList<Position> _positions = _orderedPositions.ToList();
-               this.StrategyDetails.DataSource = _positions;
+               this.StrategyDetails.DataSource = orderedPositions.ToList();
                // Mono names the generated columns by their display names; FormatDataGrid finds
                // them by property name, so that is their name, and the headers stay.
                foreach (DataGridViewColumn column in this.StrategyDetails.Columns)
@@ -348,14 +346,14 @@ namespace StrategyAlertsDesk
          
          if (collection != null)
          {
-            lblPosEval.Text = (collection.PositionsEvaluated > 0)?(String.Format("{0:N0}", collection.PositionsEvaluated)) : "-"; ;
+            lblPosEval.Text = (collection.PositionsEvaluated > 0)?(String.Format("{0:N0}", collection.PositionsEvaluated)) : "-";
 
             if (collection.EvaluationTime > TimeSpan.Zero)
             {
                // For example, 50,000 positions evaluated in 2.5 seconds gives a throughput of
                // 20,000 positions per second. A zero elapsed time shows "-" instead of dividing by
                // zero.
-               Double throughput = ((double)collection.PositionsEvaluated) / collection.EvaluationTime.TotalSeconds;
+               Double throughput = collection.PositionsEvaluated / collection.EvaluationTime.TotalSeconds;
                lblThroughput.Text = String.Format("{0:N0}", throughput);
             }
             else
